@@ -42,12 +42,12 @@ namespace BrukerClientCommon.Tests
         {
             var parameters = new ImportParameters();
             var page = new BrukerFolderSelector(parameters, root);
-            var changes = 0;
-            page.ValuesChanged += delegate { changes++; };
             page.CreateControl();
             var list = Find<CheckedListBox>(page);
             Assert.Equal(new[] { "A.D", "B.d" }, list.Items.Cast<DirectoryInfo>().Select(d => d.Name).OrderBy(n => n));
             Assert.False(page.CanContinue);
+            var changes = 0;
+            page.ValuesChanged += delegate { changes++; };
 
             list.SetItemChecked(list.Items.Cast<DirectoryInfo>().ToList().FindIndex(d => d.Name == "A.D"), true);
             Assert.Equal(Path.Combine(root, "A.D"), parameters.Samples.Single().FullName);

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace WcfRawDataReaderClient
@@ -70,14 +71,15 @@ namespace WcfRawDataReaderClient
             selected.Clear();
             if (Directory.Exists(FolderPath))
             {
-                foreach (var folder in new DirectoryInfo(FolderPath).GetDirectories())
+                foreach (var folder in new DirectoryInfo(FolderPath).GetDirectories()
+                             .Where(f => string.Equals(f.Extension, folderExtension, StringComparison.OrdinalIgnoreCase)))
                 {
                     var args = new IsASampleFolderArgs { Folder = folder, IsASampleFolder = true };
                     if (IsASampleFolder != null)
                     {
                         IsASampleFolder(this, args);
                     }
-                    if (args.IsASampleFolder && string.Equals(folder.Extension, folderExtension, StringComparison.OrdinalIgnoreCase))
+                    if (args.IsASampleFolder)
                     {
                         folderList.Items.Add(folder);
                     }

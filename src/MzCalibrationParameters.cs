@@ -31,9 +31,7 @@ namespace BrukerClientCommon
             w.Write(CalibrationCharge1);
             w.Write(CalibrationCharge2);
             w.Flush();
-            // GetBuffer returns the whole internal buffer, which can be longer than the written
-            // bytes, so trailing zeros may follow the data.
-            return ms.GetBuffer();
+            return ms.ToArray();
         }
 
         /// <summary>

@@ -162,6 +162,7 @@ namespace BrukerClientCommon.Tests
             Assert.True(reader.ReadBoolean());
             Assert.Equal(new[] { 5, 0.2, 200, 0 }, new[] { reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble() });
             Assert.Equal(new[] { 1, 0 }, new[] { reader.ReadInt32(), reader.ReadInt32() });
+            Assert.Equal(reader.BaseStream.Length, reader.BaseStream.Position);
 
             Assert.Equal(string.Empty, new MzCalibrationParameters { MzWindow = 0.2 }.ImportTag());
             Assert.Equal(calibration.ImportTag(), new MzCalibrationParameters { Calibrate = true, IntensityCutoff = 5, MzWindow = 0.2, CalibrationMz1 = 200, CalibrationCharge1 = 1 }.ImportTag());

@@ -48,7 +48,7 @@ namespace BrukerClientCommon
             StartingFolderPath = page.StartingFolderPath;
             SaveSettings(parameters.CalibrationParameters);
             return CreateSamples(parameters.CalibrationParameters, parameters.Samples.Select(s => s.FullName))
-                .Select(s => (IDictionary<string, object>) new Dictionary<string, object>
+                .Select(s => new Dictionary<string, object>
                 {
                     { "FileName", s.FileName },
                     { "Parameters", s.Parameters },
@@ -64,7 +64,7 @@ namespace BrukerClientCommon
 
         public IEnumerable<ISampleSelectedForImport> CreateSamples(MzCalibrationParameters parameters, IEnumerable<string> paths)
         {
-            return paths.Select(p => (ISampleSelectedForImport) new SampleSelectedForImport(p, parameters.Serialize(), parameters.ImportTag())).ToList();
+            return paths.Select(p => new SampleSelectedForImport(p, parameters.Serialize(), parameters.ImportTag())).ToList();
         }
 
         public IDisposable CreateReader(string fileName, byte[] parameters)
@@ -75,7 +75,7 @@ namespace BrukerClientCommon
 
         public IEnumerable<Stream> Streams(string fileName, byte[] parameters)
         {
-            return BrukerFolderSelector.DataFiles(new DirectoryInfo(fileName)).Select(f => (Stream) f.OpenRead()).ToList();
+            return BrukerFolderSelector.DataFiles(new DirectoryInfo(fileName)).Select(f => f.OpenRead()).ToList();
         }
 
         private readonly bool readProfiledData;

@@ -66,12 +66,12 @@ namespace BrukerClientCommon
                         new InterleavedProfiledAndCentroidedScanReader(profiledReader.CreateReader(fileName, parameters),
                                                                        centroidedReader.CreateReader(fileName, parameters)));
             }
-            catch (System.InvalidOperationException e)
+            catch (InvalidOperationException e)
             {
                 // This identifier in the message marks the vendor extraction component as absent,
                 // so the error is replaced by one the user can act on.
                 if (e.Message.Contains("012A4BEB-99EC-4A65-A4AF-7D09A20B5034"))
-                    throw new System.InvalidOperationException(
+                    throw new InvalidOperationException(
                         "Unable to import selected runs. Please make sure CompassXtract 32-bit v3.1.2 or greater is installed on this PC.",
                         e);
                 // Any other InvalidOperationException is rethrown with its stack kept.

@@ -22,8 +22,8 @@ namespace BrukerClientCommon
         /// </summary>
         public InterleavedProfiledAndCentroidedScanReader(IDisposable profiledReader, IDisposable centroidedReader)
         {
-            this.profiledReader = ((ApplicationSideDictionaryScanReader) (profiledReader)).SingleScanReader;
-            this.centroidedReader = ((ApplicationSideDictionaryScanReader) (centroidedReader)).SingleScanReader;
+            this.profiledReader = ((ApplicationSideDictionaryScanReader) profiledReader).SingleScanReader;
+            this.centroidedReader = ((ApplicationSideDictionaryScanReader) centroidedReader).SingleScanReader;
             scanBuffer = new Queue<ISingleBinExportedScan>();
         }
 
